@@ -219,7 +219,7 @@ namespace PriraTor.Server.DocumentQueues.Services
 		/// <param name="expires_after">The expires after.</param>
 		public async Task ReleaseExpiredClaimsAsync(TimeSpan expires_after)
 		{
-		    using (await _dbContext.Database.BeginTransactionAsync(IsolationLevel.Serializable))
+		    using (var transaction = await _dbContext.Database.BeginTransactionAsync(IsolationLevel.Serializable))
 		    {
 		        // The cutoff is now minus expires_after. For example, a 30-minute span at 10:00
 		        // selects claims from before 9:30.
@@ -243,6 +243,7 @@ namespace PriraTor.Server.DocumentQueues.Services
 		            }
 
 		        _dbContext.SaveChanges();
+		        transaction.Commit();
 		    }
 		}
 

@@ -19,7 +19,9 @@ namespace PriraTor.Server.DocumentQueues.Persistence.Configurations
             // processed-once rule.
             builder.HasIndex(e => e.QueueItemId).IsUnique().HasName("IX_QueueItemId");
 
-            builder.Property(e => e.Id).HasColumnName("Id").IsRequired();
+            // The Id is set in code and a claim is added to an item already tracked, so EF must
+            // insert it, not take it for an existing row to update.
+            builder.Property(e => e.Id).HasColumnName("Id").IsRequired().ValueGeneratedNever();
             builder.Property(e => e.QueueItemId).HasColumnName("QueueItemId").IsRequired();
             builder.Property(e => e.CreatedTime).HasColumnName("CreatedTime").IsRequired();
             builder.Property(e => e.ModifiedTime).HasColumnName("ModifiedTime").IsRequired();
