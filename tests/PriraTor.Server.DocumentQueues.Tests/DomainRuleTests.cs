@@ -21,13 +21,17 @@ namespace PriraTor.Server.DocumentQueues.Tests
         }
 
         [Fact]
-        public void ReleaseOfUnknownClaimIsRefusedAndLeavesModifiedTime()
+        public void NewItemIsClaimedOnceAndReleaseOfUnknownClaimLeavesModifiedTime()
         {
             var item = QueueItem.CreateNew(Guid.NewGuid(), "subject");
             var modified_time = item.ModifiedTime;
 
             Assert.Throws<InvalidOperationException>(() => item.Release(Guid.NewGuid()));
             Assert.Equal(modified_time, item.ModifiedTime);
+
+            item.Claim();
+            Assert.Throws<InvalidOperationException>(() => item.Claim());
+            Assert.Single(item.Claims);
         }
 
         [Fact]

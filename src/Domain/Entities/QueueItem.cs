@@ -32,7 +32,7 @@ namespace PriraTor.Server.DocumentQueues.Domain.Entities
 
         /// <summary>
         /// At most one claim can exist at a time, so a second Claim throws until the first is
-        /// released. Claims is not set by CreateNew, so it must be loaded before this is called.
+        /// released. An item read from the store must have its Claims loaded before this is called.
         /// </summary>
         public void Claim()
         {
@@ -83,7 +83,7 @@ namespace PriraTor.Server.DocumentQueues.Domain.Entities
         }
 
         /// <summary>
-        /// Created and modified times start equal, and Files starts empty.
+        /// Created and modified times start equal, and Files and Claims start empty.
         /// </summary>
         public static QueueItem CreateNew(Guid queue_id, string subject)
         {
@@ -96,7 +96,8 @@ namespace PriraTor.Server.DocumentQueues.Domain.Entities
                 CreatedTime = now,
                 ModifiedTime = now,
                 Subject = subject,
-                Files = new List<QueueItemFile>()
+                Files = new List<QueueItemFile>(),
+                Claims = new List<QueueItemClaim>()
             };
         }
 
