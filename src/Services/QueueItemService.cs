@@ -28,12 +28,12 @@ namespace PriraTor.Server.DocumentQueues.Services
 
 		public QueueItemService(
 		    QueuesDbContext db_context,
-            IQueueItemRepository queue_repository,
+            IQueueItemRepository item_repository,
             IQueueFileRepository file_store
         )
 		{
 		    _dbContext = db_context;
-			_itemRepository = queue_repository;
+			_itemRepository = item_repository;
 		    _fileStore = file_store ?? throw new ArgumentNullException(nameof(file_store));
 		}
 
