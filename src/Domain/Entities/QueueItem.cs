@@ -39,7 +39,7 @@ namespace PriraTor.Server.DocumentQueues.Domain.Entities
             if (Claims.Any())
                 throw new InvalidOperationException("Already claimed.");
 
-            Claims.Add(PriraTor.Server.DocumentQueues.Domain.Entities.QueueItemClaim.CreateNew(Id));
+            Claims.Add(QueueItemClaim.CreateNew(Id));
         }
         public bool HasClaim(Guid claim_id)
         {
